@@ -14,7 +14,7 @@ namespace UnityEngine
     {
         public float xMax => x + width;
 
-        public bool Contains(Vector2 p) => p.x >= x && p.x < x + width && p.y >= y && p.y < y + height;
+        public bool Contains(Vector2 p) => p.x >= x && p.x < xMax && p.y >= y && p.y < y + height;
     }
 
     public record struct Bounds(Vector3 center, Vector3 size)
