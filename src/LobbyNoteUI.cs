@@ -512,7 +512,7 @@ namespace LobbyNotes
             if (ev != null && ev.type == EventType.KeyDown)
             {
                 if (ev.keyCode == KeyCode.Escape) { ev.Use(); CloseEditor(); return; }
-                if ((ev.keyCode == KeyCode.Return || (int)ev.keyCode == 271 /* keypad enter */))
+                if (ev.keyCode == KeyCode.Return || ev.keyCode == KeyCode.KeypadEnter)
                 {
                     if (ev.control || ev.command) { ev.Use(); SaveAndClose(); return; } // Ctrl/Cmd+Enter = Save
                 }
