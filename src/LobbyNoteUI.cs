@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Il2Cpp = Il2CppInterop.Runtime;
+using Il2CppInterop.Runtime;
 
 namespace LobbyNotes
 {
@@ -157,9 +157,9 @@ namespace LobbyNotes
                     if (_hiddenCursorRenderers.Count == 0)
                     {
                         // First time: collect the enabled renderers of the cursor and its children
-                        foreach (var c in _cursorTf.GetComponentsInChildren(Il2Cpp.Il2CppType.Of<Renderer>(), true))
+                        foreach (var c in _cursorTf.GetComponentsInChildren(Il2CppType.Of<Renderer>(), true))
                         {
-                            var r = (c as Il2Cpp.InteropTypes.Il2CppObjectBase)?.TryCast<Renderer>();
+                            var r = c?.TryCast<Renderer>();
                             // Only renderers that are enabled now are recorded, so restoring never
                             // turns on a renderer the game had switched off.
                             if (r != null && r.enabled) _hiddenCursorRenderers.Add(r);
@@ -240,9 +240,9 @@ namespace LobbyNotes
                 _lastCursorScan = Time.unscaledTime;
 
                 int mask = _cam.cullingMask;
-                foreach (var obj in Resources.FindObjectsOfTypeAll(Il2Cpp.Il2CppType.Of<Transform>()))
+                foreach (var obj in Resources.FindObjectsOfTypeAll(Il2CppType.Of<Transform>()))
                 {
-                    var t = (obj as Il2Cpp.InteropTypes.Il2CppObjectBase)?.TryCast<Transform>();
+                    var t = obj?.TryCast<Transform>();
                     if (t == null || !t.gameObject.activeInHierarchy) continue;
                     // Only objects on a layer this camera renders can be the visible cursor.
                     if ((mask & (1 << t.gameObject.layer)) == 0) continue; // layer rendered by the camera
@@ -399,9 +399,9 @@ namespace LobbyNotes
             bool has = false;
             Bounds b = default;
             // false: renderers on inactive children are left out of the bounds.
-            foreach (var comp in nickObj.GetComponentsInChildren(Il2Cpp.Il2CppType.Of<Renderer>(), false))
+            foreach (var comp in nickObj.GetComponentsInChildren(Il2CppType.Of<Renderer>(), false))
             {
-                var r = (comp as Il2Cpp.InteropTypes.Il2CppObjectBase)?.TryCast<Renderer>();
+                var r = comp?.TryCast<Renderer>();
                 if (r == null || !r.enabled) continue;
                 var rb = r.bounds;
                 // Renderers whose bounds size is under 1e-4 in length are ignored.
@@ -456,9 +456,9 @@ namespace LobbyNotes
             if (log) Plugin.L.LogInfo($"[Cam] scan for '{objName}' layer={layer} screen={Screen.width}x{Screen.height}");
             Camera best = null;
             float bestScore = float.MinValue;
-            foreach (var obj in Resources.FindObjectsOfTypeAll(Il2Cpp.Il2CppType.Of<Camera>()))
+            foreach (var obj in Resources.FindObjectsOfTypeAll(Il2CppType.Of<Camera>()))
             {
-                var c = (obj as Il2Cpp.InteropTypes.Il2CppObjectBase)?.TryCast<Camera>();
+                var c = obj?.TryCast<Camera>();
                 if (c == null) continue;
                 // FindObjectsOfTypeAll also returns cameras that belong to no loaded scene, and
                 // this check drops them.
