@@ -311,7 +311,7 @@ namespace LobbyNotes
             // can't fall through to an icon.
             if (Event.current != null && Event.current.type == EventType.Repaint) _icons.Clear(); // hit areas are collected on Repaint
 
-            if (!InReadyLobby())
+            if (!LoadoutPageOpen())
             {
                 // Leaving the loadout page closes the editor without saving. Update then sees
                 // _editId == 0 and restores the cursor.
@@ -328,8 +328,8 @@ namespace LobbyNotes
             DrawIcons();
         }
 
-        /// <summary>Actually: open loadout (lobby) page</summary>
-        private static bool InReadyLobby()
+        /// <summary>Is the loadout page open in the Lobby state?</summary>
+        private static bool LoadoutPageOpen()
         {
             eGameStateName state = GameStateManager.CurrentStateName;
             if (state != eGameStateName.Lobby)
@@ -347,7 +347,7 @@ namespace LobbyNotes
 
         private static void DrawIcons()
         {
-            // Safe to dereference here because InReadyLobby has already checked Current and
+            // Safe to dereference here because LoadoutPageOpen has already checked Current and
             // PageLoadout.
             var bars = MainMenuGuiLayer.Current.PageLoadout.m_playerLobbyBars;
             if (bars == null) { Diag("bars null"); return; }
