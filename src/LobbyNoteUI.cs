@@ -566,10 +566,10 @@ namespace LobbyNotes
                     // lie near the top edge.
                     bool page = x >= 6 && x <= 25 && y >= 3 && y <= 28;
                     bool fold = x + (31 - y) > 33 && x > 19 && y > 22; // fold corner
-                    bool rule = y >= 26 && y <= 28 && x >= 6 && x <= 25 && ((x + 1) % 4 == 2); // spiral holes
+                    bool holes = y >= 26 && y <= 28 && x >= 6 && x <= 25 && ((x + 1) % 4 == 2); // spiral holes
                     bool line1 = (y == 8 || y == 13 || y == 18) && x >= 10 && x <= 21;
                     bool line2 = y == 23 && x >= 10 && x <= 17;
-                    bool inside = page && !fold && !rule && !line1 && !line2;
+                    bool inside = page && !fold && !holes && !line1 && !line2;
                     t.SetPixel(x, y, inside ? ink : clear);
                 }
             t.Apply();
