@@ -120,9 +120,9 @@ namespace LobbyNotes
                 {
                     _clickLogs++;
                     var a = _icons.Count > 0 ? _icons[0].Rect : default;
-                    Plugin.L.LogInfo($"[Click] miss: mouse=" +
+                    Plugin.L.LogInfo("[Click] miss: mouse=" +
                         (mouse.HasValue ? $"({mouse.Value.x:0},{mouse.Value.y:0})" : "locked") +
-                        $" gameCursor=" + (cur.HasValue ? $"({cur.Value.x:0},{cur.Value.y:0})" : "none") +
+                        " gameCursor=" + (cur.HasValue ? $"({cur.Value.x:0},{cur.Value.y:0})" : "none") +
                         $" icon0=({a.x:0},{a.y:0}) lock={Cursor.lockState} visible={Cursor.visible}");
                 }
             }
